@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -127,6 +129,24 @@ public class JobTests : IDisposable
         graella.rectTransform.rect.width = 260;
         Example.Ordre("wait 0");
         Assert.Equal(new Vector2((260 - 5 * 4) / 6f, (260 - 5 * 4) / 6f), graella.cellSize);
+    }
+
+    [Fact]
+    public void InitialDataPostsDeviceAppAndPlatformAndLogsAnErrorWhenNoServerAnswers()
+    {
+        TcpListener lliure = new TcpListener(IPAddress.Loopback, 0);
+        lliure.Start();
+        int port = ((IPEndPoint)lliure.LocalEndpoint).Port;
+        lliure.Stop();
+        List<string> rebut = new List<string>();
+        HttpListener pagina = InitialValues.Serve(port, rebut.Add);
+        Example.url = "http://127.0.0.1:" + port + InitialValues.Path;
+        Assert.StartsWith("1. Fácil", Example.Obrir());
+        Assert.Equal(new[] { "did=" + SystemInfo.deviceUniqueIdentifier + " aid=YOUR_APP_ID pid=android" }, rebut);
+        Assert.DoesNotContain("WWW Error", log.ToString());
+        pagina.Stop();
+        Example.Obrir();
+        Assert.Contains("WWW Error: ", log.ToString());
     }
 
     class Diana : MonoBehaviour

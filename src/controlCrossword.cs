@@ -359,9 +359,9 @@ public class controlCrossword : MonoBehaviour {
         // cursor cell, so it never adds a word.
         while (pos <= posicioActual && pos < (cols * rows))
         {
-            // The first cell always counts as a word start, even if black. The white run after a
-            // leading black then adds nothing, so the count stays right.
-            if (solucio[pos] == '#' && !first)
+            // A black cell, the first one too, ends a run; the first white cell after it, or at the
+            // line's start, begins a word, so leading blacks add nothing and the count stays right.
+            if (solucio[pos] == '#')
             {
                 negre = true;
             } else if (negre | first) {

@@ -172,6 +172,13 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void TheFirstWordOfARowAndAColumnThatBeginWithTwoBlacksShowsItsOwnClue()
+    {
+        Assert.Equal("Pista: Agua salada que cubre gran parte de la Tierra", Linies(Ordres("open 1", "cell 24"))[6]);
+        Assert.Equal("Pista: Lo que baña la costa", Linies(Ordres("cell 15", "cell 15"))[6]);
+    }
+
+    [Fact]
     public void AvanceStaysAtTheRowsEndAndTheColumnsEnd()
     {
         Ordres("open 2", "cell 18", "key A");

@@ -50,6 +50,9 @@ public class AutoGridLayout : GridLayoutGroup
             // Here Column is the row count. Float division makes 25 cells with Column 5 give 5
             // columns.
             column = Mathf.CeilToInt(this.transform.childCount / row);
+            // With no children yet, one column keeps the cell size finite.
+            if (column <= 0)
+                column = 1;
         }
 
         // GridLayoutGroup 中边间的间距

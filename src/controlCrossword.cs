@@ -78,15 +78,15 @@ public class controlCrossword : MonoBehaviour {
         if (Time.time >= nextUpdateAd) // This will check for how long your app has been running
         {
             mostrarVideo(); // This will load a fullscreen ad
-            // Adding the interval to the due time, not to Time.time, keeps a fixed cadence. Missed
-            // intervals are made up one per frame.
-            nextUpdateAd += tempsMostrarInterstitial;
+            // The next due time counts from now, so a late scene shows one ad, not one per missed
+            // interval.
+            nextUpdateAd = (int)Time.time + tempsMostrarInterstitial;
         }
 
         if (Time.time >= nextUpdateGrabar)
         {
             grabarPartida(); // This will save the game, overwriting the last save
-            nextUpdateGrabar += tempsGrabarPartida;
+            nextUpdateGrabar = (int)Time.time + tempsGrabarPartida;
         }
     }
 

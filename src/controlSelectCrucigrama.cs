@@ -80,7 +80,7 @@ public class controlSelectCrucigrama : MonoBehaviour {
 
             element.transform.Find("PanelNom/Text").GetComponent<Text>().text = crucigrama["name"].InnerText;
             element.transform.Find("PanelSize/Text").GetComponent<Text>().text = (crucigrama["cols"].InnerText + "x" + crucigrama["rows"].InnerText);
-            element.transform.localScale = new Vector3(1, 1, 0);
+            element.transform.localScale = new Vector3(1, 1, 1);
         }
 
         // 1 scrolls the list to the top.

@@ -104,7 +104,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void At60SecondsAnAdShowsAndProgressIsSavedAndTheAdComesAgainAt360()
+    public void At60SecondsAnAdShowsAndProgressIsSavedAndTheAdComesAgainAt360AndOnceOnALateOpening()
     {
         Ordres("open 1", "key S");
         Assert.Equal(0, Ads);
@@ -115,6 +115,8 @@ public class JobTests : IDisposable
         Assert.Equal(1, Ads);
         Example.Ordre("wait 1");
         Assert.Equal(2, Ads);
+        Ordres("back", "wait 1000", "open 1", "wait 1", "wait 1");
+        Assert.Equal(3, Ads);
     }
 
     [Fact]
@@ -129,6 +131,11 @@ public class JobTests : IDisposable
         graella.rectTransform.rect.width = 260;
         Example.Ordre("wait 0");
         Assert.Equal(new Vector2((260 - 5 * 4) / 6f, (260 - 5 * 4) / 6f), graella.cellSize);
+        graella = new GameObject("buida").AddComponent<AutoGridLayout>();
+        graella.Column = 5;
+        graella.rectTransform.rect.width = 260;
+        graella.CalculateLayoutInputHorizontal();
+        Assert.Equal(new Vector2(260, 260), graella.cellSize);
     }
 
     [Fact]

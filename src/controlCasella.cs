@@ -25,30 +25,30 @@ public class controlCasella : MonoBehaviour
     {
         // The cell index is the object's name after its first seven characters; a shorter name or
         // a non-numeric suffix throws here.
-        int c = int.Parse(name.Substring(7));
+        int posicio = int.Parse(name.Substring(7));
 
         // Only a repeat click on the current cell flips direction, so this check must come before
         // setActualPosition.
-        if (controlCrossword.getActualPosition() == c)
+        if (controlCrossword.getActualPosition() == posicio)
         {
 
 
             controlCrossword.reverseActualDirection();
         }
 
-        controlCrossword.setActualPosition(c);
-        List<int> last_word = controlCrossword.getLastWord();
-        if (last_word != null)
+        controlCrossword.setActualPosition(posicio);
+        List<int> lastWord = controlCrossword.getLastWord();
+        if (lastWord != null)
         {
             // Resets the previous word to white; null before any word is selected.
-            controlCrossword.pintarParaula(last_word, new Color32(255, 255, 255, 255));
+            controlCrossword.pintarParaula(lastWord, new Color32(255, 255, 255, 255));
         }
-        int w1 = 0;
-        int w2 = 0;
-        w1 = controlCrossword.locateBlack(-1);
-        w2 = controlCrossword.locateBlack(1);
+        int inici = 0;
+        int fi = 0;
+        inici = controlCrossword.locateBlack(-1);
+        fi = controlCrossword.locateBlack(1);
 
-        List<int> word = controlCrossword.getWord(w1, w2);
+        List<int> word = controlCrossword.getWord(inici, fi);
 
         controlCrossword.setLastWord(word);
 
@@ -59,8 +59,8 @@ public class controlCasella : MonoBehaviour
 
 
 
-        List<int> word_p = controlCrossword.getWordPosition();
-        string description = controlCrossword.getDescription(word_p);
+        List<int> wordPosition = controlCrossword.getWordPosition();
+        string description = controlCrossword.getDescription(wordPosition);
 
 
 

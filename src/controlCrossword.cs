@@ -126,34 +126,34 @@ public class controlCrossword : MonoBehaviour {
     {
         GameObject botoTecla = GameObject.Find("tecla");
         
-        String playKeyboard = languageController.getFirstKeyboardLayoutRow();
-        for (int i = 0; i < playKeyboard.Length; ++i)
+        String filaTeclat = languageController.getFirstKeyboardLayoutRow();
+        for (int i = 0; i < filaTeclat.Length; ++i)
         {
-            char teclat = playKeyboard[i];
+            char tecla = filaTeclat[i];
             GameObject element = Instantiate(botoTecla);
             element.transform.SetParent(teclatPanel.transform.Find("Fila1").transform);
             element.transform.localScale = new Vector3(1, 1, 1);
-            element.transform.Find("Text").GetComponent<Text>().text = teclat.ToString();
+            element.transform.Find("Text").GetComponent<Text>().text = tecla.ToString();
         }
         
-        playKeyboard = languageController.getSecondKeyboardLayoutRow();
-        for (int i = 0; i < playKeyboard.Length; ++i)
+        filaTeclat = languageController.getSecondKeyboardLayoutRow();
+        for (int i = 0; i < filaTeclat.Length; ++i)
         {
-            char teclat = playKeyboard[i];
+            char tecla = filaTeclat[i];
             GameObject element = Instantiate(botoTecla);
             element.transform.SetParent(teclatPanel.transform.Find("Fila2").transform);
             element.transform.localScale = new Vector3(1, 1, 1);
-            element.transform.Find("Text").GetComponent<Text>().text = teclat.ToString();
+            element.transform.Find("Text").GetComponent<Text>().text = tecla.ToString();
         }
 
-        playKeyboard = languageController.getThirdKeyboardLayoutRow();
-        for (int i = 0; i < playKeyboard.Length; ++i)
+        filaTeclat = languageController.getThirdKeyboardLayoutRow();
+        for (int i = 0; i < filaTeclat.Length; ++i)
         {
-            char teclat = playKeyboard[i];
+            char tecla = filaTeclat[i];
             GameObject element = Instantiate(botoTecla);
             element.transform.SetParent(teclatPanel.transform.Find("Fila3").transform);
             element.transform.localScale = new Vector3(1, 1, 1);
-            element.transform.Find("Text").GetComponent<Text>().text = teclat.ToString();
+            element.transform.Find("Text").GetComponent<Text>().text = tecla.ToString();
         }
     }
 
@@ -320,7 +320,7 @@ public class controlCrossword : MonoBehaviour {
         int fila;
         int col;
         int pos;
-        int warie = 0;
+        int numParaula = 0;
         int offset ;
         bool negre = false;
         bool first = true;
@@ -365,7 +365,7 @@ public class controlCrossword : MonoBehaviour {
             {
                 negre = true;
             } else if (negre | first) {
-                warie++;
+                numParaula++;
                 negre = false;
                 first = false;
             }
@@ -374,7 +374,7 @@ public class controlCrossword : MonoBehaviour {
     }
         
         retorno.Add(valor);
-        retorno.Add(warie);
+        retorno.Add(numParaula);
 
         return retorno;
     
@@ -424,12 +424,12 @@ public class controlCrossword : MonoBehaviour {
         {
 
             string[] rowDescriptions = Regex.Split(fila, "##");
-            List<String> desH = new List<string>();
+            List<String> desV = new List<string>();
             foreach (string desc in rowDescriptions)
             {
-                desH.Add(desc);
+                desV.Add(desc);
             }
-            descripcionsV.Add(desH);
+            descripcionsV.Add(desV);
         }
 
     }
@@ -577,20 +577,20 @@ public class controlCrossword : MonoBehaviour {
     /// </summary>
     int nextWhite(int posicio)
     { 
-        int fila;
+        int pos;
         int inici;
         int fi;
         int update=0;
         bool sortir = false;
    
-        fila = getActualPosition();
+        pos = getActualPosition();
         int direccio;
         direccio = getActualDirection();
         int cols = getActualCols();
         int rows = getActualRows();
-        int filaActual = fila / cols;
+        int filaActual = pos / cols;
        
-        if (fila % cols > 0)
+        if (pos % cols > 0)
         {
             filaActual++;
         }
@@ -608,19 +608,19 @@ public class controlCrossword : MonoBehaviour {
             update = 1;
         }
 
-        while (!sortir && (fila > inici && fila < fi))
+        while (!sortir && (pos > inici && pos < fi))
         {
-            if (!isPositionXBlack(fila))
+            if (!isPositionXBlack(pos))
             {
                 sortir = true;
             }
             else
             {
-                fila = fila + update;
+                pos = pos + update;
             }
         }
 
-        return fila;
+        return pos;
     }
 
     /// <summary>
@@ -630,20 +630,20 @@ public class controlCrossword : MonoBehaviour {
     /// </summary>
     public int locateBlack(int orientacio)
     {   
-        int fila;
+        int pos;
         int inici;
         int fi;
         int update = 0;
         bool sortir = false;
 
-        fila = getActualPosition();
+        pos = getActualPosition();
         int direccio;
         direccio = getActualDirection();
         int cols = getActualCols();
         int rows = getActualRows();
-        int filaActual = fila / cols;
+        int filaActual = pos / cols;
 
-        if (fila % cols > 0)
+        if (pos % cols > 0)
         {
             filaActual++;
         }
@@ -662,17 +662,17 @@ public class controlCrossword : MonoBehaviour {
             fi = (rows * cols) + 1;
             update = orientacio * cols;
         }
-        while (!sortir && (fila > inici && fila < fi))
+        while (!sortir && (pos > inici && pos < fi))
         {
-            if (isPositionXBlack(fila))
+            if (isPositionXBlack(pos))
             {
                 sortir = true;
             }
             else
             {
-                fila += update;
+                pos += update;
             }
         }
-        return fila - update;
+        return pos - update;
     }
 }

@@ -131,7 +131,7 @@ public class controlCrossword : MonoBehaviour {
         {
             char tecla = filaTeclat[i];
             GameObject element = Instantiate(botoTecla);
-            element.transform.SetParent(teclatPanel.transform.Find("Fila1").transform);
+            element.transform.SetParent(teclatPanel.transform.Find("Fila1"));
             element.transform.localScale = new Vector3(1, 1, 1);
             element.transform.Find("Text").GetComponent<Text>().text = tecla.ToString();
         }
@@ -141,7 +141,7 @@ public class controlCrossword : MonoBehaviour {
         {
             char tecla = filaTeclat[i];
             GameObject element = Instantiate(botoTecla);
-            element.transform.SetParent(teclatPanel.transform.Find("Fila2").transform);
+            element.transform.SetParent(teclatPanel.transform.Find("Fila2"));
             element.transform.localScale = new Vector3(1, 1, 1);
             element.transform.Find("Text").GetComponent<Text>().text = tecla.ToString();
         }
@@ -151,7 +151,7 @@ public class controlCrossword : MonoBehaviour {
         {
             char tecla = filaTeclat[i];
             GameObject element = Instantiate(botoTecla);
-            element.transform.SetParent(teclatPanel.transform.Find("Fila3").transform);
+            element.transform.SetParent(teclatPanel.transform.Find("Fila3"));
             element.transform.localScale = new Vector3(1, 1, 1);
             element.transform.Find("Text").GetComponent<Text>().text = tecla.ToString();
         }
@@ -226,7 +226,7 @@ public class controlCrossword : MonoBehaviour {
         GameObject.Find("Canvas/MainPanel/Crossword/PanelGraella/casella" + posicioActual + "/Panel/Text").GetComponent<Text>().text = lletra.ToString();
 
         char[] letraPartida = globals.partFeta.ToCharArray();
-        letraPartida[posicioActual - 1] = lletra.ToString().ToCharArray()[0];
+        letraPartida[posicioActual - 1] = lletra;
         globals.partFeta = new string(letraPartida);
 
 
@@ -526,7 +526,7 @@ public class controlCrossword : MonoBehaviour {
        
         for (int x = 0; x < (cols * rows); x++)
         {
-            colocarLletraPosicio((globals.partFeta.Substring(x, 1).ToCharArray())[0], x + 1);
+            colocarLletraPosicio(globals.partFeta[x], x + 1);
         }
     }
 

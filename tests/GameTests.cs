@@ -10,13 +10,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of the design, through the example's scenes, then the rules the jobs rest on.</summary>
-public class JobTests : IDisposable
+/// <summary>One test for each thing the game does, through the example's scenes, then the rules they rest on.</summary>
+public class GameTests : IDisposable
 {
     readonly string carpeta = Directory.CreateTempSubdirectory().FullName;
     readonly StringWriter log = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Application.persistentDataPath = carpeta;
         Console.SetError(log);
